@@ -242,7 +242,9 @@ namespace ルービックキューブ
             // Keeps the projection scale equal to the smaller side so the cube stays square when
             // the picture box is resized.
             Display.factor = Math.Min(displayPic.Width, displayPic.Height);
-            cube.ShowImage();
+            //Form1_Load より前(フォームの自動スケーリング中)はまだ立方体が無い
+            if (cube != null)
+                cube.ShowImage();
         }
 
         /// <summary>
