@@ -825,7 +825,7 @@ namespace ルービックキューブ
                         Form1.cube.ShowImage();
                         break;
                     case 'Y':
-                        if (sign < 0)
+                        if (sign >= 0)
                         {
                             for (i = 0; i < Line; i++)
                             {
@@ -860,7 +860,7 @@ namespace ルービックキューブ
                                 }
                             }
                         }
-                        if (sign >= 0)
+                        if (sign < 0)
                         {
                             for (i = 0; i < Line; i++)
                             {
@@ -898,7 +898,7 @@ namespace ルービックキューブ
                         Form1.cube.ShowImage();
                         break;
                     case 'Z':
-                        if (sign < 0)
+                        if (sign >= 0)
                         {
                             for (i = 0; i < Line; i++)
                             {
@@ -933,7 +933,7 @@ namespace ルービックキューブ
                                 }
                             }
                         }
-                        if (sign >= 0)
+                        if (sign < 0)
                         {
                             for (i = 0; i < Line; i++)
                             {
