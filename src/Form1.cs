@@ -302,9 +302,10 @@ namespace ルービックキューブ
             /// <returns>なす角度</returns>
             public static double seekRad(Point p1, Point p2)
             {
-                // The dot product over the product of the lengths, passed to Acos, gives the
-                // unsigned angle in 0..π. A zero-length vector gives 0/0 = NaN.
-                return Math.Acos((p1.X * p2.X + p1.Y * p2.Y) / (Math.Sqrt(p1.X * p1.X + p1.Y * p1.Y) * Math.Sqrt(p2.X * p2.X + p2.Y * p2.Y)));
+                // The dot product over the product of the lengths, held within ±1 against rounding
+                // and passed to Acos, gives the unsigned angle in 0..π. A zero-length vector gives
+                // 0/0 = NaN.
+                return Math.Acos(Math.Max(-1, Math.Min(1, (p1.X * p2.X + p1.Y * p2.Y) / (Math.Sqrt(p1.X * p1.X + p1.Y * p1.Y) * Math.Sqrt(p2.X * p2.X + p2.Y * p2.Y)))));
             }
         }
 

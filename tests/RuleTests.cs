@@ -90,6 +90,28 @@ namespace ルービックキューブ
             }
 
             /// <summary>
+            /// 掴んだマスの辺 0→1 にぴったり沿うドラッグは、その辺の段を回す(丸めで余弦が 1 を越えても)
+            /// </summary>
+            [Fact]
+            public void DragExactlyAlongSide01TurnsThatSidesLayer()
+            {
+                //何もない場所を (4, 3) ずつ 20 回ドラッグした向き
+                Display.factor = 595;
+                for (int t = 0; t < 20; t++)
+                    TurnWhole(-1.5, 2);
+                Face grabbed = cube.Surfaces[3].faces[1, 1];
+                Point[] ps = grabbed.PERSPECTIVE_TRANSFORM();
+                Assert.Equal(new Point(72, -9), new Point(ps[1].X - ps[0].X, ps[1].Y - ps[0].Y));
+                int[] front = cube.Surfaces[4].faces.Cast<Face>().Select(Rgb).ToArray();
+
+                Drag(Centre(grabbed), new Point(32, -4));
+
+                Assert.Equal('Z', TwistClass.way);
+                Assert.Equal(1, TwistClass.level);
+                Assert.Equal(front, cube.Surfaces[4].faces.Cast<Face>().Select(Rgb).ToArray());
+            }
+
+            /// <summary>
             /// 裏返した立方体の中心を押すと、先に探される隠れた Z+ ではなく見えている Z- を掴む
             /// </summary>
             [Fact]
