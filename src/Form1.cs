@@ -418,8 +418,8 @@ namespace ルービックキューブ
             {
                 // Winding fill mode also fills a quad whose projection twists over itself. The
                 // black outline draws the grid lines between squares.
-                SolidBrush s = new SolidBrush(c);
-                g.FillPolygon(s, points, System.Drawing.Drawing2D.FillMode.Winding);
+                using (SolidBrush s = new SolidBrush(c))
+                    g.FillPolygon(s, points, System.Drawing.Drawing2D.FillMode.Winding);
                 g.DrawPolygon(Pens.Black, points);
             }
 
@@ -446,9 +446,12 @@ namespace ルービックキューブ
             /// </summary>
             public void Delete()
             {
+                Bitmap old = this.bmp;
+                this.g.Dispose();
                 this.bmp = new Bitmap(pic.Width, pic.Height);
                 this.pic.Image = bmp;
                 this.g = Graphics.FromImage(bmp);
+                old.Dispose();
             }
             /// <summary>
             /// 出力してる画像の一部を切り取る

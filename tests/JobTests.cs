@@ -24,6 +24,11 @@ namespace ルービックキューブ
                 Ticks(1);
                 Bitmap bmp = (Bitmap)form.displayPic.Image;
                 Assert.Equal(Color.Blue.ToArgb(), bmp.GetPixel(bmp.Width / 2, bmp.Height / 2).ToArgb());
+
+                //次の描画は前の画像を破棄する
+                Ticks(1);
+                Assert.NotSame(bmp, form.displayPic.Image);
+                Assert.Throws<ArgumentException>(() => bmp.Width);
             }
 
             [Fact]
