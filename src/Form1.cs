@@ -1479,7 +1479,7 @@ namespace ルービックキューブ
             {
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad), temp;
+                double sin = Math.Sin(rad), cos = Math.Cos(rad), temp;
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -1499,7 +1499,7 @@ namespace ルービックキューブ
             {
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad), temp;
+                double sin = Math.Sin(rad), cos = Math.Cos(rad), temp;
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -1517,7 +1517,7 @@ namespace ルービックキューブ
             {
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad), temp;
+                double sin = Math.Sin(rad), cos = Math.Cos(rad), temp;
 
                 for (int i = 0; i < 4; i++)
                 {
@@ -1539,7 +1539,7 @@ namespace ルービックキューブ
                 // which SetNormalVector ensures.
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad);
+                double sin = Math.Sin(rad), cos = Math.Cos(rad);
 
                 Matrix m = new Matrix();
                 Vector baseVec = new Vector(Form1.cube.Surfaces[0].Normal.X, -Form1.cube.Surfaces[0].Normal.Y, Form1.cube.Surfaces[0].Normal.Z);
@@ -1575,7 +1575,7 @@ namespace ルービックキューブ
             {
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad);
+                double sin = Math.Sin(rad), cos = Math.Cos(rad);
 
                 Matrix m = new Matrix();
                 Vector baseVec = new Vector(Form1.cube.Surfaces[2].Normal.X, -Form1.cube.Surfaces[2].Normal.Y, Form1.cube.Surfaces[2].Normal.Z);
@@ -1609,7 +1609,7 @@ namespace ルービックキューブ
             {
                 rad *= Math.PI / 180;
 
-                double sin = (double)Math.Sin(rad), cos = (double)Math.Cos(rad);
+                double sin = Math.Sin(rad), cos = Math.Cos(rad);
 
                 Matrix m = new Matrix();
                 Vector baseVec = new Vector(Form1.cube.Surfaces[4].Normal.X, -Form1.cube.Surfaces[4].Normal.Y, Form1.cube.Surfaces[4].Normal.Z);
