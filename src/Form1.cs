@@ -1235,12 +1235,11 @@ namespace ルービックキューブ
                     // The light vector's Y is negated before use, just as the rotation axes negate
                     // the normal's Y.
                     Vector v1 = new Vector(RubicCube.lightVector.X, -RubicCube.lightVector.Y, RubicCube.lightVector.Z);
-                    double val = 0;
                     // The angle is normalised to 0..1 and then pulled towards 1 by lightlevel.
                     // With lightlevel = 0 and an angle of π/2, the result is 0.5. With lightlevel
                     // = 5 and the same angle, it is (0.5 + 5) / 6 ≈ 0.92. A larger lightlevel
                     // gives flatter shading.
-                    val = (this.Normal.seekRad(v1) / Math.PI + RubicCube.lightlevel) / (RubicCube.lightlevel + 1);
+                    double val = (this.Normal.seekRad(v1) / Math.PI + RubicCube.lightlevel) / (RubicCube.lightlevel + 1);
                     if (val > 1)
                         val = 1;
                     SetColorRel(val);
@@ -1386,8 +1385,7 @@ namespace ルービックキューブ
                 // for a point inside and smaller for a point outside. A point exactly on a
                 // projected vertex gives a NaN angle, so the comparison fails and it counts as
                 // outside.
-                Point[] persPoints = new Point[4];
-                persPoints = PERSPECTIVE_TRANSFORM();
+                Point[] persPoints = PERSPECTIVE_TRANSFORM();
 
                 double totalRad = 0;
                 for (int i = 0; i < 4; i++)
@@ -1853,10 +1851,8 @@ namespace ルービックキューブ
             public double seekRad(Vector v2)
             {
                 // Returns 0..π. A zero-length vector on either side gives NaN.
-                double ans = Math.Acos((this.X * v2.X + this.Y * v2.Y + this.Z * v2.Z) /
+                return Math.Acos((this.X * v2.X + this.Y * v2.Y + this.Z * v2.Z) /
                             (this.valueVector() * v2.valueVector()));
-
-                return ans;
             }
 
             /// <summary>
